@@ -7,7 +7,6 @@
  */
 using AT_Tool.Core;
 using AT_Tool.Models;
-using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
