@@ -76,10 +76,9 @@ namespace AT_Tool.Services
 
             Interop.postKey(config.Key);
 
-            var delay = config.Delay;
             // The delay is awaited after the press, so it sets the gap before this slot's next
             // press.
-            await Task.Delay(delay, ct);
+            await Task.Delay(config.Delay, ct);
         }
 
         public void ToggleKey(int index, bool enabled)
